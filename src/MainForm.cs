@@ -105,8 +105,6 @@ namespace WELVINEX.WebCatcher
 		public MainForm()
 		{
 			InitializeComponent();
-			// The startup path must be set before LoadTaskFromXml, which builds the task file path
-			// from it.
 			Public.systemStartPath = Application.StartupPath;
 			this.ApplyBTNStyle();
 			this.SetBtnEnableToFalse();				//初始化按钮的状态
@@ -114,6 +112,7 @@ namespace WELVINEX.WebCatcher
 			// Loading runs before the context-menu visibility is set, because TaskToTreeView
 			// resets the enabled state through SetTMStat.
 			LoadTaskFromXml();										//读取文件中保存的任务
+			ShowRunInfo("就绪",0);									//替换状态栏中的示例文字
 			SetCatchTaskMenuVisible(false);
 			SetTaskMenuVisible(true);
 		}
@@ -248,11 +247,13 @@ namespace WELVINEX.WebCatcher
 			// 
 			this.m_New.Index = 1;
 			this.m_New.Text = "修改任务(&M)";
+			this.m_New.Click += new System.EventHandler(this.menuItem18_Click);
 			// 
 			// m_Dele
 			// 
 			this.m_Dele.Index = 2;
 			this.m_Dele.Text = "删除任务(&D)";
+			this.m_Dele.Click += new System.EventHandler(this.menuItem19_Click);
 			// 
 			// menuItem7
 			// 
@@ -269,6 +270,7 @@ namespace WELVINEX.WebCatcher
 			// 
 			this.m_Stop.Index = 5;
 			this.m_Stop.Text = "停止任务(&S)";
+			this.m_Stop.Click += new System.EventHandler(this.tm_Stop_Click);
 			// 
 			// menuItem2
 			// 
@@ -710,17 +712,16 @@ namespace WELVINEX.WebCatcher
 
 		private void Exit(System.ComponentModel.CancelEventArgs e)
 		{
-			// Closing without changes, or answering Yes, exits. The Closing event is cancelled
-			// only on No and only when event args are given. Menu and toolbar calls pass null.
-			if(isChange&&
+			// Menu and toolbar calls pass null and close the form; its Closing event then asks
+			// once, and answering No cancels the close.
+			if(e==null)
+				this.Close();
+			else if(isChange&&
 				System.Windows.Forms.MessageBox.Show("退出后可能会丢失一些你尚未导出或保存的数据。\n\n确定退出吗？","退出确认",
 				System.Windows.Forms.MessageBoxButtons.YesNo,System.Windows.Forms.MessageBoxIcon.Question)==System.Windows.Forms.DialogResult.No)
 			{
-				if(e!=null)
-					e.Cancel=true;
+				e.Cancel=true;
 			}
-			else 
-				System.Windows.Forms.Application.Exit();
 		}
 
 		/// <summary>
@@ -756,6 +757,15 @@ namespace WELVINEX.WebCatcher
 			{
 				case "新建任务":
 					NewTask();
+					break;
+				case "执行任务":
+					RunTask();
+					break;
+				case "结束任务":
+					StopTask();
+					break;
+				case "导出结果":
+					SaveResult();
 					break;
 				case "退出系统":
 					Exit(null);
@@ -896,7 +906,7 @@ namespace WELVINEX.WebCatcher
 		{
 			// Saving writes the whole table to the task file in the startup directory each time.
 			if(taskTable!=null)
-				Public.SaveDataTableToXML(taskTable,Public.systemStartPath+"\\"+ Public.TaskDataXmlFile);
+				Public.SaveDataTableToXML(taskTable,Public.TaskDataXmlFile);
 		}
 
 		/// <summary>
@@ -907,7 +917,7 @@ namespace WELVINEX.WebCatcher
 			// A fresh table is always created, so taskTable is never null after loading, even when
 			// the file is missing or empty.
 			taskTable=CreateTable.Task();
-			DataTable temp=Public.ReadDataTaBleFromXML(Public.systemStartPath+"\\"+ Public.TaskDataXmlFile);
+			DataTable temp=Public.ReadDataTaBleFromXML(Public.TaskDataXmlFile);
 			if(temp!=null&&temp.Rows.Count>0)
 			{
 				foreach(DataRow item in temp.Rows)
@@ -1407,19 +1417,220 @@ namespace WELVINEX.WebCatcher
 
 		#region 抓取任务
 
+		/// <summary>
+		/// 正在执行任务的线程
+		/// </summary>
+		private System.Threading.Thread runThread=null;
+
+		/// <summary>
+		/// 正在执行的抓取任务
+		/// </summary>
+		private volatile WELVINEX.WebCatcher.CatchTask.Catcher catcher=null;
+
+		/// <summary>
+		/// 为真时不再执行后面的抓取任务
+		/// </summary>
+		private volatile bool isStop=false;
+
+		/// <summary>
+		/// 抓取进度中url对应的行
+		/// </summary>
+		private Hashtable urlItems=new Hashtable();
+
 		private void tm_Run_Click(object sender, System.EventArgs e)
 		{
-		
+			RunTask();
 		}
 
 		private void tm_Stop_Click(object sender, System.EventArgs e)
 		{
-		
+			StopTask();
 		}
 
 		private void m_Run_Click(object sender, System.EventArgs e)
 		{
-		
+			RunTask();
+		}
+
+		/// <summary>
+		/// 执行当前选择的任务，抓取在后台线程中进行
+		/// </summary>
+		private void RunTask()
+		{
+			if(runThread!=null&&runThread.IsAlive)
+				return;
+			if(currentTask==null)
+			{
+				MessageBox.Show("请先在左边选择要执行的任务！");
+				return;
+			}
+			//重新读取任务，包含选择之后对抓取任务的修改
+			if(treeView.SelectedNode!=null)
+				currentTask=WELVINEX.WebCatcher.Task.Set.DeSerialize((byte[])taskTable.Rows[int.Parse(GetRootNode(treeView.SelectedNode).Tag.ToString())][0]);
+			results.Clear();
+			results.View=View.Details;
+			results.FullRowSelect=true;
+			taskings.Items.Clear();
+			urlItems.Clear();
+			//每个抓取字段为结果的一列
+			foreach(CatchTask.Set catchTask in currentTask.catchTask)
+				if(catchTask.catchColumns!=null)
+					foreach(object column in catchTask.catchColumns)
+						if(!results.Columns.ContainsKey(column.ToString()))
+							results.Columns.Add(column.ToString(),column.ToString(),120);
+			ArrayList catchTasks=new ArrayList();
+			GetRunOrder(currentTask,-1,catchTasks);
+			isStop=false;
+			runThread=new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(this.RunCatchTasks));
+			runThread.IsBackground=true;
+			runThread.Start(catchTasks);
+		}
+
+		/// <summary>
+		/// 按顺序执行抓取任务（在后台线程中）
+		/// </summary>
+		/// <param name="catchTasks">排好顺序的抓取任务</param>
+		private void RunCatchTasks(object catchTasks)
+		{
+			foreach(CatchTask.Set catchTask in (ArrayList)catchTasks)
+			{
+				CatchTask.Catcher newCatcher=new CatchTask.Catcher(catchTask);
+				newCatcher.UrlChanged+=new CatchTask.UrlsEventHandler(this.catcher_UrlChanged);
+				newCatcher.ResultCatched+=new CatchTask.ResultEventHandler(this.catcher_ResultCatched);
+				catcher=newCatcher;
+				//先记录再判断，StopTask总能停止将要执行的抓取
+				if(isStop)
+					break;
+				ShowRunInfo("正在抓取："+catchTask.catchTaskName,Math.Max(1,catchTask.threads));
+				newCatcher.Run();
+			}
+			catcher=null;
+			ShowRunInfo(isStop?"抓取已停止":"抓取完成",0);
+		}
+
+		/// <summary>
+		/// 停止正在执行的任务
+		/// </summary>
+		private void StopTask()
+		{
+			isStop=true;
+			CatchTask.Catcher runCatcher=catcher;
+			if(runCatcher!=null)
+				runCatcher.Stop();
+		}
+
+		/// <summary>
+		/// 显示抓取的状态、线程数和结果数
+		/// </summary>
+		private void ShowRunInfo(string stat,int threads)
+		{
+			if(this.InvokeRequired)
+			{
+				Post(new RunInfoHandler(this.ShowRunInfo),stat,threads);
+				return;
+			}
+			statInfo.Text=stat;
+			catchInfo.Text="正在执行"+threads+"个线程";
+			resultInfo.Text="已抓取到"+results.Items.Count+"条结果";
+		}
+		private delegate void RunInfoHandler(string stat,int threads);
+
+		/// <summary>
+		/// 在界面线程中执行，抓取线程等待界面更新完毕；窗体关闭后不再执行
+		/// </summary>
+		private void Post(Delegate method,params object[] args)
+		{
+			if(this.IsHandleCreated&&!this.IsDisposed)
+				this.Invoke(method,args);
+		}
+
+		/// <summary>
+		/// 在抓取进度中显示url及其状态
+		/// </summary>
+		private void catcher_UrlChanged(CatchTask.Catcher sender,CatchTask.Urls url)
+		{
+			if(this.InvokeRequired)
+			{
+				Post(new CatchTask.UrlsEventHandler(this.catcher_UrlChanged),sender,url);
+				return;
+			}
+			ListViewItem item=(ListViewItem)urlItems[url];
+			if(item==null)
+			{
+				item=taskings.Items.Add(new ListViewItem(new string[]{url.title,url.url,""}));
+				urlItems[url]=item;
+			}
+			switch(url.stat)
+			{
+				case CatchTask.UrlsStat.Wait:
+					item.SubItems[2].Text="等待";
+					break;
+				case CatchTask.UrlsStat.Done:
+					item.SubItems[2].Text="完成";
+					break;
+				default:
+					item.SubItems[2].Text="失败："+url.errMsg;
+					break;
+			}
+		}
+
+		/// <summary>
+		/// 在抓取结果中显示一条结果
+		/// </summary>
+		private void catcher_ResultCatched(CatchTask.Catcher sender,Hashtable result)
+		{
+			if(this.InvokeRequired)
+			{
+				Post(new CatchTask.ResultEventHandler(this.catcher_ResultCatched),sender,result);
+				return;
+			}
+			string[] cells=new string[results.Columns.Count];
+			for(int i=0;i<cells.Length;i++)
+				cells[i]=result[results.Columns[i].Text] as string ?? "";
+			results.Items.Add(new ListViewItem(cells));
+			resultInfo.Text="已抓取到"+results.Items.Count+"条结果";
+			isChange=true;
+		}
+
+		/// <summary>
+		/// 导出结果
+		/// </summary>
+		private void SaveResult()
+		{
+			if(results.Items.Count==0)
+			{
+				MessageBox.Show("没有可以导出的结果！");
+				return;
+			}
+			SaveFileDialog dialog=new SaveFileDialog();
+			dialog.Filter="XML文件(*.xml)|*.xml";
+			if(dialog.ShowDialog()==DialogResult.OK)
+				SaveResultToXml(dialog.FileName);
+		}
+
+		/// <summary>
+		/// 把抓取结果保存到XML文件
+		/// </summary>
+		private void SaveResultToXml(string path)
+		{
+			DataTable table=new DataTable("Result");
+			foreach(ColumnHeader column in results.Columns)
+				table.Columns.Add(column.Text);
+			Public.SaveDataTableToXML(Public.GetDataFromListViewToDataTable(table,results),path);
+			isChange=false;
+		}
+
+		/// <summary>
+		/// 按树的顺序排列抓取任务，上级在下级之前，找不到上级的不执行
+		/// </summary>
+		private void GetRunOrder(Task.Set task,int parentTask,ArrayList catchTasks)
+		{
+			foreach(CatchTask.Set catchTask in task.catchTask)
+				if(catchTask.parentTask==parentTask)
+				{
+					catchTasks.Add(catchTask);
+					GetRunOrder(task,catchTask.catchTaskID,catchTasks);
+				}
 		}
 
 		#endregion

@@ -27,7 +27,7 @@ namespace WELVINEX.WebCatcher
         /// <summary>
         /// 此路径为绝对路径用来辅助其他路径
         /// </summary>
-        public static string systemStartPath = Environment.CurrentDirectory;
+        public static string systemStartPath = Application.StartupPath;
         /// <summary>
         /// 采集列表XMLFie的路径
         /// </summary>
@@ -59,7 +59,7 @@ namespace WELVINEX.WebCatcher
         /// <returns></returns>
         public static bool IsIPAddress(string input)
         {
-            string pattern = @"(\d+)\.(\d+)\.(\d+)\.(\d+)";
+            string pattern = @"^(\d+)\.(\d+)\.(\d+)\.(\d+)$";
             if (Regex.IsMatch(input, pattern))
                 return true;
             else
@@ -72,7 +72,7 @@ namespace WELVINEX.WebCatcher
         /// <returns></returns>
         public static bool IsNumeric(string input)
         {
-            return false;
+            return Regex.IsMatch(input, @"^[+-]?\d+(\.\d+)?$");
         }
         /// <summary>
         /// 验证一个值是不是整形
@@ -82,8 +82,7 @@ namespace WELVINEX.WebCatcher
         public static bool IsInt(string input)
         {
 
-            // Digits only, with at least one non-zero digit, so "0", "-1" and "" fail. There is no
-            // upper bound, so IsInternetPort accepts values above 65535.
+            // Digits only, with at least one non-zero digit, so "0", "-1" and "" fail.
             string pattern = @"^[0-9]*[1-9][0-9]*$";    //要验证号码地址的正则表达式
             if (Regex.IsMatch(input, pattern))
                 return true;
@@ -97,7 +96,7 @@ namespace WELVINEX.WebCatcher
         /// <returns></returns>
         public static bool IsInternetPort(string port)
         {
-            if (IsInt(port))
+            if (IsInt(port) && port.Length <= 5 && int.Parse(port) <= 65535)
                 return true;
             else
                 return false;
@@ -165,6 +164,7 @@ namespace WELVINEX.WebCatcher
             // Write errors are swallowed, so the caller is never told the save failed.
             try
             {
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
                 writer = new StreamWriter(path);
                 //将 XML 写入文件
                 ds.WriteXml(writer);
@@ -263,10 +263,8 @@ namespace WELVINEX.WebCatcher
 
             foreach (ListViewItem item in list.Items)
             {
-                // Every subitem is searched, not only colIndex, so a match in any column counts.
-                for (int i = 0; i < item.SubItems.Count; i++)
-                    if (item.SubItems[i].Text == val)
-                        return true;
+                if (item.SubItems[colIndex].Text == val)
+                    return true;
             }
             return false;
         }
@@ -311,11 +309,8 @@ namespace WELVINEX.WebCatcher
                     str += data;
                     length = reader.Read(cs, 0, 256);
                 }
-                // Both branches return true, so any response that reads without an exception
-                // counts as a working proxy.
-                if (str == "WebCatcher_OK")
-                    return true;
-                return true;
+                // 检测页面通过代理返回WebCatcher_OK时代理才可用
+                return str == "WebCatcher_OK";
             }
             catch (System.Exception)
             {

@@ -854,6 +854,7 @@ namespace WELVINEX.WebCatcher.CatchTask
 			// 
 			this.menuItem3.Index = 2;
 			this.menuItem3.Text = "删除选中";
+			this.menuItem3.Click += new System.EventHandler(this.menuItem3_Click);
 			// 
 			// menuItem4
 			// 
@@ -984,6 +985,17 @@ namespace WELVINEX.WebCatcher.CatchTask
 			}
 		}
 
+		/// <summary>
+		/// 删除选中的规则
+		/// </summary>
+		private void menuItem3_Click(object sender, System.EventArgs e)
+		{
+			// 从后往前删除，使前面的行号与catchRules的位置保持一致
+			for(int i=rules.SelectedIndices.Count-1;i>=0;i--)
+				catchRules.RemoveAt(rules.SelectedIndices[i]);
+			LoadCatchRulesToList();
+		}
+
 		private void comboBox1_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			if(getPagesType.SelectedIndex==0)
@@ -1029,7 +1041,10 @@ namespace WELVINEX.WebCatcher.CatchTask
 			}
 		}
 
-		private void button1_Click(object sender, System.EventArgs e)
+		/// <summary>
+		/// 检查输入，全部正确时返回null
+		/// </summary>
+		private string CheckInput()
 		{
 			string mess=null;
 			if(this.catchTaskName.Text.Trim().Equals(""))
@@ -1039,13 +1054,18 @@ namespace WELVINEX.WebCatcher.CatchTask
 			if(this.cycQuery.Text.Trim()!="" 
 				&& !UrlQuery.IsRightQuery(this.catchUrl.Text.Trim(),this.cycQuery.Text.Trim()))
 				mess+="    循环参数设置不正确，请参照对象网址进行设置；\n";
-			// This message has no trailing newline, so the next message is shown on the same line.
 			if(!Public.IsInt(this.threads.Text))
-				mess+="    线程数只能输入正整数！";
-			// Start and end pages are checked even when paging is off or extracted by rule, so
-			// both boxes must hold integers before anything is saved.
-			if(!Public.IsInt(this.startPage.Text)||!Public.IsInt(this.endPage.Text))
+				mess+="    线程数只能输入正整数！\n";
+			// Start and end pages are used, and checked, only for hand-set paging.
+			if(this.isMorePages.Checked&&this.getPagesType.SelectedIndex==0
+				&&(!Public.IsInt(this.startPage.Text)||!Public.IsInt(this.endPage.Text)))
 				mess+="    起始和结束页数只能输入正整数；\n";
+			return mess;
+		}
+
+		private void button1_Click(object sender, System.EventArgs e)
+		{
+			string mess=CheckInput();
 			// mess starts as null and only becomes non-null once a check fails, so null means
 			// every check passed.
 			if(mess!=null)

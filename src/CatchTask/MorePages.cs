@@ -52,11 +52,11 @@ namespace WELVINEX.WebCatcher.CatchTask
 		/// <returns></returns>
 		public string GetNextPageUrl(int currentPage, string catchUrl)
 		{
-			// Both bounds are exclusive, so with MinPages 1 and MaxPages 5 only pages 2 to 4 get a
-			// URL. Any other page returns the marker string "END". The post-increment passes the
-			// unchanged currentPage value.
-			if (currentPage < MaxPages && currentPage > MinPages)
-				return UrlQuery.ChangCycQueryVal(catchUrl, currentPage++);
+			// From MinPages up to the page before MaxPages the next page's URL is returned, so with
+			// MinPages 1 and MaxPages 5 pages 2 to 5 follow page 1. After that the marker string
+			// "END" is returned.
+			if (currentPage < MaxPages && currentPage >= MinPages)
+				return UrlQuery.ChangCycQueryVal(catchUrl, currentPage + 1);
 			else
 				return "END";
 		}

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace WELVINEX.WebCatcher.CatchTask
 {
-    public class Public
+    public class Public : WELVINEX.WebCatcher.Public
     {
         public Public()
         {

@@ -67,9 +67,7 @@ namespace WELVINEX.WebCatcher.CatchTask
                         else
                         {
                             key = cnos[i].ToString().Substring(0, p);
-                            // Replace removes every "key=" occurrence, including any inside the
-                            // value.
-                            val = cnos[i].ToString().Replace(key + "=", "");
+                            val = cnos[i].ToString().Substring(p + 1);
                         }
 
                         if (key != null)
@@ -77,9 +75,8 @@ namespace WELVINEX.WebCatcher.CatchTask
                             if (!returnVal.EndsWith("?"))
                                 returnVal += "&";
 
-                            // The key comparison is case-sensitive, unlike IsRightQuery, which
-                            // ignores case.
-                            if (key.Equals(queryKey))
+                            // The key comparison ignores case, as IsRightQuery does.
+                            if (string.Compare(key, queryKey, true) == 0)
                             {
                                 returnVal = returnVal + key + "=" + PagesPetSign;
                                 isFind = true;

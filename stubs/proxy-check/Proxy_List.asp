@@ -1,0 +1,1 @@
+WebCatcher_OK
