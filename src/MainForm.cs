@@ -1526,7 +1526,7 @@ namespace WELVINEX.WebCatcher
 		{
 			if(this.InvokeRequired)
 			{
-				Post(new RunInfoHandler(this.ShowRunInfo),stat,threads);
+				InvokeOnForm(new RunInfoHandler(this.ShowRunInfo),stat,threads);
 				return;
 			}
 			statInfo.Text=stat;
@@ -1538,7 +1538,7 @@ namespace WELVINEX.WebCatcher
 		/// <summary>
 		/// 在界面线程中执行，抓取线程等待界面更新完毕；窗体关闭后不再执行
 		/// </summary>
-		private void Post(Delegate method,params object[] args)
+		private void InvokeOnForm(Delegate method,params object[] args)
 		{
 			if(this.IsHandleCreated&&!this.IsDisposed)
 				this.Invoke(method,args);
@@ -1551,7 +1551,7 @@ namespace WELVINEX.WebCatcher
 		{
 			if(this.InvokeRequired)
 			{
-				Post(new CatchTask.UrlsEventHandler(this.catcher_UrlChanged),sender,url);
+				InvokeOnForm(new CatchTask.UrlsEventHandler(this.catcher_UrlChanged),sender,url);
 				return;
 			}
 			ListViewItem item=(ListViewItem)urlItems[url];
@@ -1581,7 +1581,7 @@ namespace WELVINEX.WebCatcher
 		{
 			if(this.InvokeRequired)
 			{
-				Post(new CatchTask.ResultEventHandler(this.catcher_ResultCatched),sender,result);
+				InvokeOnForm(new CatchTask.ResultEventHandler(this.catcher_ResultCatched),sender,result);
 				return;
 			}
 			string[] cells=new string[results.Columns.Count];

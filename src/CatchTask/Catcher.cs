@@ -286,7 +286,7 @@ namespace WELVINEX.WebCatcher.CatchTask
 		/// <summary>
 		/// 提取规则的值，没有匹配时返回null
 		/// </summary>
-		public static string GetRuleValue(CatchRule rule,string html)
+		private static string GetRuleValue(CatchRule rule,string html)
 		{
 			if(rule==null)
 				return null;
@@ -331,7 +331,7 @@ namespace WELVINEX.WebCatcher.CatchTask
 		/// <summary>
 		/// 获取页面的内容，编码取自响应头，没有时为UTF-8
 		/// </summary>
-		public static string GetHtml(string url)
+		private static string GetHtml(string url)
 		{
 			WebRequest request=WebRequest.Create(url);
 			request.Timeout=30000;
