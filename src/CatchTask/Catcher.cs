@@ -48,7 +48,7 @@ namespace WELVINEX.WebCatcher.CatchTask
 		/// 正在抓取的线程数
 		/// </summary>
 		private int busy=0;
-		private bool stop=false;
+		private volatile bool stop=false;
 
 		public Catcher(Set catchTask)
 		{
