@@ -309,6 +309,8 @@ namespace WELVINEX.WebCatcher
                     str += data;
                     length = reader.Read(cs, 0, 256);
                 }
+                // 关闭响应，释放到代理的连接
+                response.Close();
                 // 检测页面通过代理返回WebCatcher_OK时代理才可用
                 return str == "WebCatcher_OK";
             }

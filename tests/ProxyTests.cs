@@ -12,7 +12,7 @@ namespace WELVINEX.WebCatcher.Tests
 	public class ProxyTests
 	{
 		/// <summary>
-		/// 一个只回答一次的代理
+		/// 一个回答每个请求的代理，连接保持打开，用完一个连接才接受下一个
 		/// </summary>
 		static void Proxy(string host, string answer, out int port)
 		{
@@ -21,15 +21,18 @@ namespace WELVINEX.WebCatcher.Tests
 			port = ((IPEndPoint)listener.LocalEndpoint).Port;
 			Thread thread = new Thread(delegate ()
 			{
-				using (TcpClient client = listener.AcceptTcpClient())
-				{
-					NetworkStream stream = client.GetStream();
-					StreamReader reader = new StreamReader(stream);
-					while (reader.ReadLine() != "") { }
-					byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + answer.Length + "\r\nConnection: close\r\n\r\n" + answer);
-					stream.Write(reply, 0, reply.Length);
-				}
-				listener.Stop();
+				while (true)
+					using (TcpClient client = listener.AcceptTcpClient())
+					{
+						NetworkStream stream = client.GetStream();
+						StreamReader reader = new StreamReader(stream);
+						for (string line = reader.ReadLine(); line != null; line = reader.ReadLine())
+							if (line == "")
+							{
+								byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + answer.Length + "\r\n\r\n" + answer);
+								stream.Write(reply, 0, reply.Length);
+							}
+					}
 			});
 			thread.IsBackground = true;
 			thread.Start();
@@ -52,9 +55,13 @@ namespace WELVINEX.WebCatcher.Tests
 				UI.Type(manage, "host", port == good ? "127.0.0.1" : "127.0.0.2");
 				UI.Click(manage, "button1_Click");
 			}
-			UI.Click(manage, "button3_Click");
 			ListView proxys = UI.Get<ListView>(manage, "proxys");
-			Assert.Equal("可用", proxys.Items[0].SubItems[3].Text);
+			//再次检测时代理的连接已经释放，仍然可用
+			for (int i = 0; i < 3; i++)
+			{
+				UI.Click(manage, "button3_Click");
+				Assert.Equal("可用", proxys.Items[0].SubItems[3].Text);
+			}
 			Assert.Equal("不可用", proxys.Items[1].SubItems[3].Text);
 			UI.Click(manage, "button4_Click");
 			manage.Dispose();
