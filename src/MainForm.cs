@@ -1359,7 +1359,7 @@ namespace WELVINEX.WebCatcher
 				SaveTaskToXml();
 				// The node is removed from the tree only after the table and file are updated, so
 				// the tree is not rebuilt here.
-				treeView.Nodes.Remove(treeView.SelectedNode);
+				treeView.SelectedNode.Remove();
 
 			}
 		}
