@@ -59,7 +59,7 @@ namespace WELVINEX.WebCatcher
         /// <returns></returns>
         public static bool IsIPAddress(string input)
         {
-            string pattern = @"^(\d+)\.(\d+)\.(\d+)\.(\d+)$";
+            string pattern = @"^((25[0-5]|2[0-4]\d|1?\d?\d)\.){3}(25[0-5]|2[0-4]\d|1?\d?\d)$";
             if (Regex.IsMatch(input, pattern))
                 return true;
             else
@@ -113,16 +113,15 @@ namespace WELVINEX.WebCatcher
         /// <param name="path">XMLFile文件路径</param>
         public static void SaveDataTableToXML(DataTable table, string path)
         {
-            // The existing file is deleted before writing. If the write fails, both the old and
-            // the new data are lost.
-            if (File.Exists(path))
-                File.Delete(path);
             //创建一个新的DataSet
             DataSet set = new DataSet();
             //把DataTable加入到DataSet中
             set.Tables.Add(table.Copy());
-            //把DataTable保存为XML
-            CreateXmlFile(set, path);
+            //把DataTable保存为XML，先写入临时文件，写成功后才替换原文件，写失败时原文件不变
+            CreateXmlFile(set, path + ".tmp");
+            if (File.Exists(path))
+                File.Delete(path);
+            File.Move(path + ".tmp", path);
         }
         /// <summary>
         /// 从一个xml中获取一个DataTable
@@ -161,7 +160,7 @@ namespace WELVINEX.WebCatcher
 
             //创建文件流
             StreamWriter writer = null;
-            // Write errors are swallowed, so the caller is never told the save failed.
+            // Write errors are passed on to the caller after the file is closed.
             try
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(path));
@@ -174,6 +173,7 @@ namespace WELVINEX.WebCatcher
             {
                 if (writer != null)
                     writer.Close();
+                throw;
             }
             finally
             {

@@ -55,6 +55,9 @@ namespace WELVINEX.WebCatcher.Tests
 				Assert.Equal("抓取完成", UI.Get<StatusBarPanel>(form, "statInfo").Text);
 				Assert.True(UI.Get<bool>(form, "isChange"));
 
+				//写不成的导出报错，结果仍算未导出
+				Assert.ThrowsAny<Exception>(() => UI.Call(form, "SaveResultToXml", UI.NewFolder()));
+				Assert.True(UI.Get<bool>(form, "isChange"));
 				string file = Path.Combine(UI.NewFolder(), "result.xml");
 				UI.Call(form, "SaveResultToXml", file);
 				DataTable saved = Public.ReadDataTaBleFromXML(file);
