@@ -201,8 +201,8 @@ namespace WELVINEX.WebCatcher.CatchTask
 				MessageBox.Show("因输入问题操作不能继续，请参照以下提示重新输入：\n\n"+mess);
 			else
 			{
-				if(catchRule==null)
-					catchRule=new CatchRule();
+				// 保存为新的规则，传入的规则在抓取任务保存之前不变
+				catchRule=new CatchRule();
 				catchRule.ruleName=this.ruleName.Text.Trim();
 				catchRule.saveToColumn=this.saveToColumn.Text;
 				catchRule.regex=this.regex.Text;

@@ -173,9 +173,9 @@ namespace WELVINEX.WebCatcher.CatchTask
 						else
 							this.catchColumns.Text+=","+o.ToString();
 				}
-				// The form shares the task's own list instead of a copy, so adding or editing
-				// rules changes the task before Save is pressed.
-				this.catchRules=catchTask.catchRules;
+				// The form works on a copy of the task's list, so adding or deleting rules changes
+				// the task only when Save is pressed.
+				this.catchRules=new ArrayList(catchTask.catchRules);
 				LoadCatchRulesToList();
 			}
 			else
@@ -983,6 +983,7 @@ namespace WELVINEX.WebCatcher.CatchTask
 				catchRules.Add(fm.catchRule);
 				LoadCatchRulesToList();
 			}
+			fm.Dispose();
 		}
 
 		/// <summary>
@@ -1089,9 +1090,8 @@ namespace WELVINEX.WebCatcher.CatchTask
                 catchTask.isMorePages=this.isMorePages.Checked;
 				if(this.isMorePages.Checked)
 				{
-					// An existing MorePages object is reused, so rules loaded earlier stay in it
-					// unless they are replaced here; a null rule field here never clears a stored
-					// one.
+					// An existing MorePages object is reused; the rules were loaded into this form,
+					// so a rule cleared here is cleared in it too.
 					if(catchTask.morePages==null)catchTask.morePages=new MorePages();
 					if(this.getPagesType.SelectedIndex==0)
 					{
@@ -1102,14 +1102,10 @@ namespace WELVINEX.WebCatcher.CatchTask
 					else
 					{
 						catchTask.morePages.getMorePagesType=GetMorePagesType.Rule;
-						if(pagesCountRule!=null)
-							catchTask.morePages.pagesCountRule=pagesCountRule;
-						if(recordsetCountRule!=null)
-							catchTask.morePages.recordCountRule=recordsetCountRule;
-						if(pagesizeRule!=null)
-							catchTask.morePages.pageSizeRule=pagesizeRule;
-						if(nextPageRule!=null)
-							catchTask.morePages.nextPageRule=nextPageRule;
+						catchTask.morePages.pagesCountRule=pagesCountRule;
+						catchTask.morePages.recordCountRule=recordsetCountRule;
+						catchTask.morePages.pageSizeRule=pagesizeRule;
+						catchTask.morePages.nextPageRule=nextPageRule;
 					}
 				}
 				// Content-paging settings are written only for content tasks; for list tasks the
@@ -1262,6 +1258,7 @@ namespace WELVINEX.WebCatcher.CatchTask
 					if(c_PagesCountRule!=null) this.ca_PagesCount.Visible=true;else this.ca_PagesCount.Visible=false;
 					break;
 			}
+			fm.Dispose();
 		}
 
 		private void rules_SelectedIndexChanged(object sender, System.EventArgs e)
@@ -1293,6 +1290,7 @@ namespace WELVINEX.WebCatcher.CatchTask
 					catchRules[rules.SelectedItems[0].Index]=fm.catchRule;
 					LoadCatchRulesToList();
 				}
+				fm.Dispose();
 			}
 		}
 		#endregion
