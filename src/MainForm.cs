@@ -1342,12 +1342,14 @@ namespace WELVINEX.WebCatcher
 				ArrayList arList=new ArrayList();
 				arList.Add(GetCatchTask(ts,catchIndex));
 				
-				// Collects the selected catch task and only its direct child nodes before removing
-				// them from ts.
-				for(int i=0;i<treeView.SelectedNode.Nodes.Count;i++)
+				// Collects the selected catch task and all catch tasks below it before removing
+				// them from ts; each collected node adds its own child nodes to the list.
+				ArrayList nodes=new ArrayList(treeView.SelectedNode.Nodes);
+				for(int i=0;i<nodes.Count;i++)
 				{
-					catchIndex=int.Parse(treeView.SelectedNode.Nodes[i].Tag.ToString().Replace("_",""));
+					catchIndex=int.Parse(((TreeNode)nodes[i]).Tag.ToString().Replace("_",""));
 					arList.Add(GetCatchTask(ts,catchIndex));
+					nodes.AddRange(((TreeNode)nodes[i]).Nodes);
 				}
 
 				// Remove works on references returned by GetCatchTask. A null entry for an ID not
