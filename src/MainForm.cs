@@ -56,7 +56,7 @@ namespace WELVINEX.WebCatcher
 		private System.Windows.Forms.MenuItem tm_Run;
 		private System.Windows.Forms.MenuItem tm_Stop;
 		private System.Windows.Forms.ImageList treeViewImages;
-		private MenuItem m_New;
+		private MenuItem m_Edit;
 		private MenuItem m_Dele;
 		private MenuItem m_Run;
 		private MenuItem m_Stop;
@@ -146,7 +146,7 @@ namespace WELVINEX.WebCatcher
 			this.menuItem17 = new System.Windows.Forms.MenuItem();
 			this.menuItem1 = new System.Windows.Forms.MenuItem();
 			this.menuItem4 = new System.Windows.Forms.MenuItem();
-			this.m_New = new System.Windows.Forms.MenuItem();
+			this.m_Edit = new System.Windows.Forms.MenuItem();
 			this.m_Dele = new System.Windows.Forms.MenuItem();
 			this.menuItem7 = new System.Windows.Forms.MenuItem();
 			this.m_Run = new System.Windows.Forms.MenuItem();
@@ -230,7 +230,7 @@ namespace WELVINEX.WebCatcher
 			this.menuItem1.Index = 1;
 			this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.menuItem4,
-																					  this.m_New,
+																					  this.m_Edit,
 																					  this.m_Dele,
 																					  this.menuItem7,
 																					  this.m_Run,
@@ -243,17 +243,17 @@ namespace WELVINEX.WebCatcher
 			this.menuItem4.Text = "新建任务(&N)";
 			this.menuItem4.Click += new System.EventHandler(this.menuItem4_Click);
 			// 
-			// m_New
+			// m_Edit
 			// 
-			this.m_New.Index = 1;
-			this.m_New.Text = "修改任务(&M)";
-			this.m_New.Click += new System.EventHandler(this.menuItem18_Click);
+			this.m_Edit.Index = 1;
+			this.m_Edit.Text = "修改任务(&M)";
+			this.m_Edit.Click += new System.EventHandler(this.tm_Edit_Click);
 			// 
 			// m_Dele
 			// 
 			this.m_Dele.Index = 2;
 			this.m_Dele.Text = "删除任务(&D)";
-			this.m_Dele.Click += new System.EventHandler(this.menuItem19_Click);
+			this.m_Dele.Click += new System.EventHandler(this.tm_Dele_Click);
 			// 
 			// menuItem7
 			// 
@@ -369,7 +369,7 @@ namespace WELVINEX.WebCatcher
 			this.toolBar.ShowToolTips = true;
 			this.toolBar.Size = new System.Drawing.Size(640, 48);
 			this.toolBar.TabIndex = 0;
-			this.toolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.toolBar1_ButtonClick);
+			this.toolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.toolBar_ButtonClick);
 			// 
 			// tb_New
 			// 
@@ -483,21 +483,21 @@ namespace WELVINEX.WebCatcher
 			this.tm_NEW.Index = 0;
 			this.tm_NEW.Text = "新建任务";
 			this.tm_NEW.Visible = false;
-			this.tm_NEW.Click += new System.EventHandler(this.menuItem11_Click_1);
+			this.tm_NEW.Click += new System.EventHandler(this.tm_NEW_Click);
 			// 
 			// tm_Edit
 			// 
 			this.tm_Edit.Enabled = false;
 			this.tm_Edit.Index = 1;
 			this.tm_Edit.Text = "修改任务";
-			this.tm_Edit.Click += new System.EventHandler(this.menuItem18_Click);
+			this.tm_Edit.Click += new System.EventHandler(this.tm_Edit_Click);
 			// 
 			// tm_Dele
 			// 
 			this.tm_Dele.Enabled = false;
 			this.tm_Dele.Index = 2;
 			this.tm_Dele.Text = "删除任务";
-			this.tm_Dele.Click += new System.EventHandler(this.menuItem19_Click);
+			this.tm_Dele.Click += new System.EventHandler(this.tm_Dele_Click);
 			// 
 			// tm_Space
 			// 
@@ -509,7 +509,7 @@ namespace WELVINEX.WebCatcher
 			this.ctm_New.Index = 4;
 			this.ctm_New.Text = "新建抓取任务";
 			this.ctm_New.Visible = false;
-			this.ctm_New.Click += new System.EventHandler(this.menuItem5_Click);
+			this.ctm_New.Click += new System.EventHandler(this.ctm_New_Click);
 			// 
 			// ctm_Mod
 			// 
@@ -749,7 +749,7 @@ namespace WELVINEX.WebCatcher
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void toolBar1_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
+		private void toolBar_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
 		{
 			// Buttons are matched by tooltip text, so changing a ToolTipText breaks the button's
 			// action.
@@ -1022,17 +1022,17 @@ namespace WELVINEX.WebCatcher
 			NewTask();
 		}
 
-		private void menuItem11_Click_1(object sender, System.EventArgs e)
+		private void tm_NEW_Click(object sender, System.EventArgs e)
 		{
 			NewTask();
 		}
 
-		private void menuItem18_Click(object sender, System.EventArgs e)
+		private void tm_Edit_Click(object sender, System.EventArgs e)
 		{
 			EditTask();
 		}
 
-		private void menuItem19_Click(object sender, System.EventArgs e)
+		private void tm_Dele_Click(object sender, System.EventArgs e)
 		{
 			DeleteTask();
 		}
@@ -1116,7 +1116,7 @@ namespace WELVINEX.WebCatcher
 			tm_Run.Enabled=val;
 			tm_Stop.Enabled=val;
 
-			m_New.Enabled=val;
+			m_Edit.Enabled=val;
 			m_Dele.Enabled=val;
 			m_Run.Enabled=val;
 			m_Stop.Enabled=val;
@@ -1161,7 +1161,7 @@ namespace WELVINEX.WebCatcher
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void menuItem5_Click(object sender, System.EventArgs e)
+		private void ctm_New_Click(object sender, System.EventArgs e)
 		{
 			WELVINEX.WebCatcher.CatchTask.EditCatchTask editCatchTask=new WELVINEX.WebCatcher.CatchTask.EditCatchTask(null);
 			// The threads field is disabled only when adding directly under the "-1" catch-task

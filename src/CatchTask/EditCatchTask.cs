@@ -647,7 +647,7 @@ namespace WELVINEX.WebCatcher.CatchTask
 			this.getPagesType.Name = "getPagesType";
 			this.getPagesType.Size = new System.Drawing.Size(120, 20);
 			this.getPagesType.TabIndex = 9;
-			this.getPagesType.SelectedIndexChanged += new System.EventHandler(this.comboBox1_SelectedIndexChanged);
+			this.getPagesType.SelectedIndexChanged += new System.EventHandler(this.getPagesType_SelectedIndexChanged);
 			// 
 			// label7
 			// 
@@ -997,7 +997,7 @@ namespace WELVINEX.WebCatcher.CatchTask
 			LoadCatchRulesToList();
 		}
 
-		private void comboBox1_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void getPagesType_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			if(getPagesType.SelectedIndex==0)
 			{
