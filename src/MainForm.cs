@@ -994,7 +994,7 @@ namespace WELVINEX.WebCatcher
 				//把DataTable保存到XML文件中
 				SaveTaskToXml();
 				//修改任务节点的名称
-				treeView.SelectedNode.Text=editTask.task.taskName;;
+				treeView.SelectedNode.Text=editTask.task.taskName;
 			}
 		}
 		/// <summary>

@@ -134,12 +134,10 @@ namespace WELVINEX.WebCatcher
             // table.
             if (File.Exists(path))
             {
-                DataSet ds = new DataSet();
-                ds = ReadXmlFile(path);
+                DataSet ds = ReadXmlFile(path);
                 if (ds != null && ds.Tables.Count == 1)
                 {
-                    // The file is parsed a second time here, instead of using ds.
-                    return ReadXmlFile(path).Tables[0];
+                    return ds.Tables[0];
                 }
                 else
                     return null;
@@ -298,7 +296,7 @@ namespace WELVINEX.WebCatcher
                 // Encoding.Default is the system ANSI code page, not a fixed encoding.
                 Encoding encoding = Encoding.Default;
                 // 建立streamreader对象
-                System.IO.StreamReader reader = new System.IO.StreamReader(stream, encoding);
+                StreamReader reader = new StreamReader(stream, encoding);
                 // 读取
                 string str = "";
                 char[] cs = new Char[256];

@@ -973,7 +973,7 @@ namespace WELVINEX.WebCatcher.CatchTask
 			{
 				if(fm.saveToColumn.Items.Count>0)fm.saveToColumn.Items.Clear();
 				for(int i=0;i<catchcolumns.Length;i++)
-					fm.saveToColumn.Items.Add(catchcolumns[i].ToString());
+					fm.saveToColumn.Items.Add(catchcolumns[i]);
 			}
 			fm.ShowDialog();
 			// A null catchRule after the dialog closes means nothing was created, so the list
@@ -1154,11 +1154,9 @@ namespace WELVINEX.WebCatcher.CatchTask
 			{
 				ArrayList headerRow=new ArrayList();
 				//获取所有匹配项
-				string[] strcol = catchColumns.Text.ToString().Split(",".ToCharArray());
-				string Column="";
-				foreach (string strOutTd in strcol ) 
+				string[] strcol = catchColumns.Text.Split(",".ToCharArray());
+				foreach (string Column in strcol ) 
 				{
-					Column = strOutTd.ToString();
 					// The untrimmed entry is stored even though blank entries are skipped, so " b"
 					// keeps its leading space.
 					if(!Column.Trim().Equals("")) headerRow.Add(Column);
@@ -1279,7 +1277,7 @@ namespace WELVINEX.WebCatcher.CatchTask
 				{
 					if(fm.saveToColumn.Items.Count>0)fm.saveToColumn.Items.Clear();
 					for(int i=0;i<catchcolumns.Length;i++)
-						fm.saveToColumn.Items.Add(catchcolumns[i].ToString());
+						fm.saveToColumn.Items.Add(catchcolumns[i]);
 				}
 				fm.LoadCatchRuleInfo();
 				fm.ShowDialog();

@@ -24,7 +24,7 @@ namespace WELVINEX.WebCatcher.CatchTask
 		/// </summary>
 		public int catchTaskID = -1;
 		/// <summary>
-		/// 节目的名称，用来在采集列表中加以区分
+		/// 任务的名称，用来在采集列表中加以区分
 		/// </summary>
 		public string catchTaskName = "新任务";
 		/// <summary>

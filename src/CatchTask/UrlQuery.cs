@@ -28,11 +28,11 @@ namespace WELVINEX.WebCatcher.CatchTask
         public static string ChangCycQueryVal(string url, int pageNum)
         {
             //循环的地方，需要把querystring属性放在变化url别的地方
-            //此连接表示当前的地方，将来将需要变化的地方{ PageMarkScan }换成相应的数字
+            //此连接表示当前的地方，将来将需要变化的地方{_PAGES_NUM_}换成相应的数字
             return url.Replace(PagesPetSign, pageNum.ToString());
         }
         /// <summary>
-        /// 从querystring从获取包含关键字的需要变化的地方并构建成WebcatcherPetSign类型的querySTring
+        /// 从querystring从获取包含关键字的需要变化的地方并构建成PagesPetSign类型的querySTring
         /// </summary>
         /// <param name="url"></param>
         /// <param name="queryKey"></param>
@@ -42,32 +42,31 @@ namespace WELVINEX.WebCatcher.CatchTask
             // Example: "a.asp?p=3&x=1" with key "p" becomes "a.asp?p={_PAGES_NUM_}&x=1". The
             // method returns null if there is no query string or the key is missing.
             string returnVal = "";
-            string currentUrl = url;
-            string[] cno = currentUrl.Split('?');//原始URL分割
+            string[] urlParts = url.Split('?');//原始URL分割
             // Only the first '?' is treated as the split point. Text after any later '?' is
             // dropped.
-            returnVal = returnVal + cno[0].ToString() + "?";//原始域名加？####################
-            if (cno.Length > 1 && !cno[1].ToString().Equals("")) //如果数组的值为空的话，说明根本没有变化的值出现，否则继续
+            returnVal = returnVal + urlParts[0] + "?";//原始域名加？####################
+            if (urlParts.Length > 1 && !urlParts[1].Equals("")) //如果数组的值为空的话，说明根本没有变化的值出现，否则继续
             {
                 bool isFind = false;//判断是否找到相对应的key
-                string[] cnos = cno[1].ToString().Split('&');//cno[1] 原始queryStirng###############
+                string[] queryPairs = urlParts[1].Split('&');//urlParts[1] 原始queryStirng###############
                 //开始拼接$cmd=tviplayer&flag=1//
-                for (int i = 0; i < cnos.Length; i++)
+                for (int i = 0; i < queryPairs.Length; i++)
                 {
                     // Empty pieces from "&&" or a trailing '&' are skipped, so no empty pair is
                     // written out.
-                    if (!cnos[i].ToString().Equals(""))
+                    if (!queryPairs[i].Equals(""))
                     {
-                        int p = cnos[i].ToString().IndexOf("=");
+                        int p = queryPairs[i].IndexOf("=");
                         string key =null;
                         string val=null;
 
                         if (p == -1)//判断是否出现了_mime=true之类只有key的情况
-                            key = cnos[i].ToString();
+                            key = queryPairs[i];
                         else
                         {
-                            key = cnos[i].ToString().Substring(0, p);
-                            val = cnos[i].ToString().Substring(p + 1);
+                            key = queryPairs[i].Substring(0, p);
+                            val = queryPairs[i].Substring(p + 1);
                         }
 
                         if (key != null)
@@ -98,7 +97,7 @@ namespace WELVINEX.WebCatcher.CatchTask
         }
         /// <summary>
         /// 当queryKey在url中找到对应值的情况下会返回true，否则返回false
-        /// 注意：油管url中最后没有&存在，需要检测是否只有一个的情况
+        /// 注意：有的url中最后没有&存在，需要检测是否只有一个的情况
         /// </summary>
         /// <param name="url">对应的url</param>
         /// <param name="queryKey">对应的key</param>
