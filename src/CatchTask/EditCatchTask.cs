@@ -1131,8 +1131,8 @@ namespace WELVINEX.WebCatcher.CatchTask
 				catchTask.catchRules=GetCatchRules();
 				catchTask.catchColumns=GetCatchColumns();
 				// This overwrites the value GetCatchRules() stored just above, so the saved rule
-				// list is always this form's catchRules list, the same instance that LoadCatchTask
-				// took from the task.
+				// list is always this form's catchRules list, the copy that LoadCatchTask made of
+				// the task's list.
 				catchTask.catchRules=this.catchRules;
                 this.Close();
 			}
